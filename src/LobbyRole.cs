@@ -913,7 +913,7 @@ public class LobbyRole : BaseUIClass
         }
         else
         {
-            list_sprite_ui[(int)EM_Sprite.achievement].SetColor(Color.white);
+            list_sprite_ui[(int)EM_Sprite.achievement].SetColor(Color.gray);
 
             if (enabled)
                 buttonTouch.Switch((int)EM_UITouch.achievement, false);
