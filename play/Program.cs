@@ -19,7 +19,7 @@ public static class Program
     /// <summary>
     /// The scene table. Objects are built inactive, wired as the scene file wires them, then woken.
     /// </summary>
-    public static void BuildScene(string scene)
+    static void BuildScene(string scene)
     {
         GameObject gui = Add("GUI", typeof(ImageLoad), typeof(ManagerText), typeof(SoundPlay));
         GameObject manager;
@@ -63,7 +63,7 @@ public static class Program
         Input.touches = new UnityEngine.Touch[0];
     }
 
-    public static void Print()
+    static void Print()
     {
         Console.WriteLine("scene " + Player.scene + (Time.timeScale == 0 ? ", time stopped" : string.Empty)
             + (RenderSettings.ambientLight.r == Color.gray.r ? ", gray light" : string.Empty));
@@ -82,71 +82,93 @@ public static class Program
             Console.WriteLine("popup: " + pop.text + " [" + string.Join("] [", pop.buttons) + "]");
     }
 
-    public static void Main(string[] args)
+    /// <summary>
+    /// Runs one command line, then two more frames, and prints the screen.
+    /// </summary>
+    public static void Command(string line)
+    {
+        string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0 || w[0].StartsWith("#"))
+            return;
+        Console.WriteLine("> " + line);
+        float[] v = w.Skip(1).Select(s => float.TryParse(s, out float f) ? f : 0).ToArray();
+        if ((w[0] == "kill" || w[0] == "gold" || w[0] == "gameover") && Player.scene != "Scene_Stage")
+        {
+            Console.WriteLine("not on the stage");
+            return;
+        }
+        switch (w[0])
+        {
+        case "tap":
+            Touch(TouchPhase.Began, v[0], v[1]);
+            Touch(TouchPhase.Ended, v[0], v[1]);
+            break;
+        case "drag":
+            Touch(TouchPhase.Began, v[0], v[1]);
+            Touch(TouchPhase.Moved, v[2], v[3]);
+            Touch(TouchPhase.Ended, v[2], v[3]);
+            break;
+        case "back":
+            Input.escape = true;
+            Player.Frame();
+            Input.escape = false;
+            break;
+        case "wait":
+            Frames((int)(v[0] / Time.step));
+            break;
+        case "pause":
+        case "resume":
+            Player.Pause(w[0] == "pause");
+            break;
+        case "pad":
+            bool down = w[2] == "down";
+            if (w[1] == "L")
+                HanderJoystickDemo.pressL = down;
+            else if (w[1] == "R")
+                HanderJoystickDemo.pressR = down;
+            else
+                HanderJoystickDemo.press[(int)v[0]] = down;
+            break;
+        case "kill":
+            ManagerStage.self.Set_Kill((int)v[0]);
+            break;
+        case "gold":
+            ManagerStage.self.Set_Gold((int)v[0]);
+            break;
+        case "gameover":
+            ManagerStage.self.GameOver();
+            break;
+        default:
+            Console.WriteLine("unknown command");
+            return;
+        }
+        Frames(2);
+        Print();
+    }
+
+    /// <summary>
+    /// Sets the screen size (SCREEN=WxH, 960x640 by default) and starts the scene.
+    /// </summary>
+    public static void Start(string scene)
     {
         string[] size = (Environment.GetEnvironmentVariable("SCREEN") ?? "960x640").Split('x');
         Screen.width = int.Parse(size[0]);
         Screen.height = int.Parse(size[1]);
         Player.build_scene = BuildScene;
-        Player.LoadScene(args.Length > 0 ? args[0] : "Scene_MainMenu");
+        Player.LoadScene(scene);
         Frames(2);
         Print();
+    }
 
+    /// <summary>
+    /// Starts the scene named first (Scene_MainMenu by default) and runs the commands read from
+    /// standard input until it ends or the game quits.
+    /// </summary>
+    public static void Main(string[] args)
+    {
+        Start(args.Length > 0 ? args[0] : "Scene_MainMenu");
         string line;
         while (!Player.quit && (line = Console.ReadLine()) != null)
-        {
-            string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0 || w[0].StartsWith("#"))
-                continue;
-            Console.WriteLine("> " + line);
-            float[] v = w.Skip(1).Select(s => float.TryParse(s, out float f) ? f : 0).ToArray();
-            switch (w[0])
-            {
-            case "tap":
-                Touch(TouchPhase.Began, v[0], v[1]);
-                Touch(TouchPhase.Ended, v[0], v[1]);
-                break;
-            case "drag":
-                Touch(TouchPhase.Began, v[0], v[1]);
-                Touch(TouchPhase.Moved, v[2], v[3]);
-                Touch(TouchPhase.Ended, v[2], v[3]);
-                break;
-            case "back":
-                Input.escape = true;
-                Player.Frame();
-                Input.escape = false;
-                break;
-            case "wait":
-                Frames((int)(v[0] / Time.step));
-                break;
-            case "pause":
-            case "resume":
-                Player.Pause(w[0] == "pause");
-                break;
-            case "pad":
-                bool down = w[2] == "down";
-                if (w[1] == "L")
-                    HanderJoystickDemo.pressL = down;
-                else if (w[1] == "R")
-                    HanderJoystickDemo.pressR = down;
-                else
-                    HanderJoystickDemo.press[(int)v[0]] = down;
-                break;
-            case "kill":
-                ManagerStage.self.Set_Kill((int)v[0]);
-                break;
-            case "gold":
-                ManagerStage.self.Set_Gold((int)v[0]);
-                break;
-            case "gameover":
-                ManagerStage.self.GameOver();
-                break;
-            default:
-                Console.WriteLine("unknown command");
-                continue;
-            }
-            Frames(2);
-            Print();
-        }
+            Command(line);
     }
 }
