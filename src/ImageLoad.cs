@@ -108,31 +108,27 @@ public class GM2GUITouchAI
             if (!scale.bEnabled)
                 scale.Set_Enabled(true);
             size = scale.Get_Scale();
-            if (scale.CheckEnd())
-            {
-                scale.Set_Enabled(false);
+            if (!scale.bEnabled)
                 scale_now = (scale_now + 1) % list_scale.Count;
-            }
         }
         if (move != null)
             pos = move.Get_Pos();
     }
 }
 
+/// <summary>
+/// A timed change of scale, played as a GUIMoveLine of scales.
+/// </summary>
 public class GUIScaleSimple
 {
     public bool bEnabled;
-    private float time;
-    private float start;
-    private Vector2 scale_org;
-    private Vector2 scale_end;
+    private GUIMoveLine line = new GUIMoveLine();
     private int key;
 
     public void Init(float time, Vector2 scale_org, Vector2 scale_end)
     {
-        this.time = time;
-        this.scale_org = scale_org;
-        this.scale_end = scale_end;
+        line.Init(time, scale_org, scale_end);
+        line.Set_EndCall(onEnd);
     }
 
     public void Set_Key(int key) { this.key = key; }
@@ -140,12 +136,12 @@ public class GUIScaleSimple
     public void Set_Enabled(bool on)
     {
         bEnabled = on;
-        start = Time.time;
+        line.Set_Enabled(on);
     }
 
-    public bool CheckEnd() { return Time.time - start >= time; }
+    public Vector2 Get_Scale() { return line.Get_Pos(); }
 
-    public Vector2 Get_Scale() { return Vector2.Lerp(scale_org, scale_end, (Time.time - start) / time); }
+    void onEnd(Vector2 scale, int key) { bEnabled = false; }
 }
 
 /// <summary>

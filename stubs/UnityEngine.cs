@@ -180,7 +180,7 @@ namespace UnityEngine
     {
         // The fixed length of one frame, in seconds.
         public const float step = 0.02f;
-        public static float time, deltaTime, realtimeSinceStartup;
+        public static float time, realtimeSinceStartup;
         public static float timeScale = 1;
     }
 
@@ -417,8 +417,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            Time.deltaTime = Time.step * Time.timeScale;
-            Time.time += Time.deltaTime;
+            Time.time += Time.step * Time.timeScale;
             Time.realtimeSinceStartup += Time.step;
             foreach (Behaviour b in Behaviours())
             {

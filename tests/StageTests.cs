@@ -184,6 +184,11 @@ public class StageTests
         Assert.Equal(MyTimeState.End, stage.CheckCD(bar, cd, new MYTIME(), 0, false));
         Assert.False(bar.visible);
 
+        // 3 items at the wave's 150 percent are 4, at 10 gold each.
+        stage.Set_GoldBonus(3, 10);
+        Assert.Equal(40, stage.tmpData.gold);
+        Assert.Contains(Player.objects, obj => obj.name == "008");
+
         stage.RunButton_Close();
         Assert.Equal(Color.gray, stage.mgrinfo_ui.list_sprite[9].color);
         Assert.False(stage.buttonTouch.touchRect[2].enabled);
