@@ -230,8 +230,6 @@ namespace UnityEngine
     {
         public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-
         /// <summary>
         /// Reads the file under Resources/ whatever its ending: .txt as text, .png as a texture of
         /// its size, .wav as a clip, .prefab as a list of component class names, one a line.
@@ -325,7 +323,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextAnchor { UpperLeft, MiddleCenter, LowerRight }
+    public enum TextAnchor { UpperLeft, LowerRight }
 
     public struct Color
     {
@@ -344,7 +342,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp(t, 0, 1); return a + (b - a) * t; }
-        public override string ToString() { return "(" + x + ", " + y + ")"; }
     }
 
     public struct Vector3
