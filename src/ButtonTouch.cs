@@ -167,10 +167,11 @@ public class ButtonTouch
     /// </summary>
     public void Check()
     {
-        if (touchState == TOUCHSTATE.sameup || touchState == TOUCHSTATE.anotherup || Blocked())
+        bool blocked = Blocked();
+        if (touchState == TOUCHSTATE.sameup || touchState == TOUCHSTATE.anotherup || blocked)
             touchIndex = -1;
         touchState = TOUCHSTATE.none;
-        if (Input.touchCount == 0 || Blocked())
+        if (Input.touchCount == 0 || blocked)
             return;
 
         Touch touch = Input.GetTouch(0);
@@ -216,19 +217,20 @@ public class ButtonTouch
         foreach (Touch touch in Input.touches)
         {
             Vector2 pos = TouchPos(touch);
+            int idx = Find(pos);
             MulitTouchInfo info = list_multi.Find(m => m.fingerId == touch.fingerId);
-            if (touch.phase == TouchPhase.Began && Find(pos) >= 0)
+            if (touch.phase == TouchPhase.Began && idx >= 0)
             {
                 info = new MulitTouchInfo();
                 info.fingerId = touch.fingerId;
                 info.state = TOUCHSTATE.down;
-                info.idx_down = Find(pos);
+                info.idx_down = idx;
                 info.buse = true;
                 list_multi.Add(info);
             }
             else if (info != null && touch.phase == TouchPhase.Ended)
             {
-                info.idx_up = Find(pos);
+                info.idx_up = idx;
                 info.state = info.idx_up == info.idx_down ? TOUCHSTATE.sameup : TOUCHSTATE.anotherup;
             }
             else if (info != null && touch.phase == TouchPhase.Moved)

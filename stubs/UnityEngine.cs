@@ -309,17 +309,19 @@ namespace UnityEngine
         public static float GetFloat(string key, float def) { return float.Parse(GetString(key, def.ToString(System.Globalization.CultureInfo.InvariantCulture)), System.Globalization.CultureInfo.InvariantCulture); }
         public static bool HasKey(string key) { return Prefs().ContainsKey(key); }
 
+        static void Write() { File.WriteAllLines(path, prefs.Select(p => p.Key + "=" + p.Value)); }
+
         public static void SetString(string key, string value)
         {
             Prefs()[key] = value;
-            File.WriteAllLines(path, prefs.Select(p => p.Key + "=" + p.Value));
+            Write();
         }
         public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
         public static void SetFloat(string key, float value) { SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static void DeleteKey(string key)
         {
             Prefs().Remove(key);
-            File.WriteAllLines(path, prefs.Select(p => p.Key + "=" + p.Value));
+            Write();
         }
     }
 
