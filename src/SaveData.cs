@@ -133,8 +133,11 @@ public class SAVEDATA
 /// </summary>
 public class GameSaveLoad
 {
-    // Set while the save carries the compensation mark; Load clears the mark.
+    // Set while the save carries the compensation mark; Load clears the mark. The static
+    // constructor has the mark read before Load first runs, whichever of the two is used first.
     public static bool bCompensate = PlayerPrefs.HasKey("compensate");
+
+    static GameSaveLoad() { }
 
     static List<int[]> Pairs(string text)
     {
@@ -190,6 +193,8 @@ public class GameSaveLoad
     }
 
     public static void SaveUp() { SavePairs("up", SAVEDATA.data.list_up.Select(up => up.id + ":" + up.point)); }
+
+    public static void SaveEquip() { SavePairs("equip", SAVEDATA.data.equip_item.Select(item => item.id + ":" + item.count)); }
 
     public static void SaveAuto() { PlayerPrefs.SetInt("autofire", SAVEDATA.data.autofire); }
 

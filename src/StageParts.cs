@@ -77,12 +77,16 @@ public class StageTmpData
     }
 
     /// <summary>
-    /// The items left are what the save has equipped from now on.
+    /// The items left are what the save has equipped from now on. Under the no-item limit nothing
+    /// was used: the item count was zeroed only to keep the item button off.
     /// </summary>
     public virtual void ComputeUse()
     {
+        if (ManagerEnemyWave.self.CheckLimit(EM_STAGELIMIT.no_item) >= 0)
+            return;
         for (int i = 0; i < 3; i++)
             SAVEDATA.data.equip_item[i].count = equip_item[i].count;
+        GameSaveLoad.SaveEquip();
     }
 
     public virtual void End()

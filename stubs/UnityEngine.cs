@@ -223,7 +223,9 @@ namespace UnityEngine
 
     public static class RenderSettings
     {
-        public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1);
+        // The light each scene starts with.
+        internal static readonly Color scene_ambientLight = new Color(0.2f, 0.2f, 0.2f, 1);
+        public static Color ambientLight = scene_ambientLight;
     }
 
     public static class Resources
@@ -411,6 +413,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToArray()) Object.Destroy(go);
             scene = name;
+            RenderSettings.ambientLight = RenderSettings.scene_ambientLight;
             build_scene(name);
         }
 

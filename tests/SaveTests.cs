@@ -19,13 +19,14 @@ public class SaveTests
         Assert.Contains("dailytime=2\n", text);
     }
 
+    // The save is loaded first by the scene started: the lobby, or the stage played to the end.
     [Theory]
-    [InlineData(0, "Your progress has been made good.")]
-    [InlineData(1, "Your purchases have been made good.")]
-    public void TheCompensationNoticeShowsOnceByFirstBuy(int firstbuy, string notice)
+    [InlineData(0, "Your progress has been made good.", "Scene_Stage", "tap 240 240;tap 720 240;tap 300 320;gameover;tap 390 520;tap 400 420")]
+    [InlineData(1, "Your purchases have been made good.", "Scene_Lobby", "tap 400 420")]
+    public void TheCompensationNoticeShowsOnceByFirstBuy(int firstbuy, string notice, string scene, string commands)
     {
         string save = Play.Save("compensate=1\nfirstbuy=" + firstbuy);
-        Assert.Contains("popup: Sorry for the trouble! " + notice + " [OK]", Play.Last(Play.Run(save, "Scene_Lobby", "tap 400 420")));
+        Assert.Contains("popup: Sorry for the trouble! " + notice + " [OK]", Play.Last(Play.Run(save, scene, commands)));
         Assert.DoesNotContain("Sorry", Play.Run(save, "Scene_Lobby", string.Empty));
     }
 }

@@ -80,7 +80,8 @@ public class StageTests
     [Fact]
     public void ItemsAndRunWorkInPlayAndKillsAndGoldAreCounted()
     {
-        string[] screens = Play.Run(Play.Save("equip=1:1,2:1,3:2"), "Scene_Stage", ToPlay + "tap 750 570;tap 750 570;tap 870 570;kill 4;kill 6;gold 30").Split("> ");
+        string save = Play.Save("equip=1:1,2:1,3:2");
+        string[] screens = Play.Run(save, "Scene_Stage", ToPlay + "tap 750 570;tap 750 570;tap 870 570;kill 4;kill 6;gold 30;gameover").Split("> ");
         Assert.EndsWith("sprites ui_stage: 6 7 8 9 10 11 12 41 42\n", screens[3]);
         Assert.Contains("item used, 1 left", screens[4]);
         Assert.DoesNotContain("item used", screens[5]);
@@ -88,15 +89,19 @@ public class StageTests
         Assert.Contains("text 1: 4\n", screens[7]);
         Assert.Contains("sound heap", screens[8]);
         Assert.Contains("text 1: 10\ntext 2: 30\n", screens[9]);
+        Assert.Contains("equip=1:1,2:1,3:1\n", File.ReadAllText(save));
     }
 
     [Fact]
-    public void UnderTheNoRunLimitRunIsOffAndThePigTakesTheGold()
+    public void UnderTheNoItemAndNoRunLimitsItemAndRunAreOffThePigTakesTheGoldAndTheItemsStay()
     {
-        string[] screens = Play.Run(Play.Save(string.Empty), "Scene_Lobby", "tap 400 420;tap 870 580;tap 660 320;tap 240 240;tap 720 240;tap 870 570;gold 30").Split("> ");
+        string save = Play.Save("equip=0:0,0:0,3:2");
+        string[] screens = Play.Run(save, "Scene_Lobby", "tap 400 420;tap 870 580;tap 660 320;tap 240 240;tap 720 240;tap 870 570;gold 30;gameover").Split("> ");
+        Assert.Contains(" 8(gray) 9(gray) ", screens[5]);
         Assert.DoesNotContain("sound run", screens[6]);
         Assert.Contains("pig gold 30", screens[7]);
         Assert.DoesNotContain("text 2", screens[7]);
+        Assert.Contains("equip=0:0,0:0,3:2\n", File.ReadAllText(save));
     }
 
     [Fact]
@@ -120,8 +125,13 @@ public class StageTests
         string[] screens = Play.Run(Play.Save(string.Empty), "Scene_Stage", ToPlay + "back;back").Split("> ");
         Assert.Contains("time stopped", screens[4]);
         Assert.Contains("load level Scene_Lobby", screens[5]);
-        Assert.Contains("load level Scene_Lobby", Play.Run(Play.Save(string.Empty), "Scene_Stage", ToPlay + "tap 55 55;tap 360 440"));
-        Assert.Contains("load level Scene_Stage", Play.Run(Play.Save(string.Empty), "Scene_Stage", ToPlay + "tap 55 55;tap 480 440"));
+        // The scene loaded starts with its own light, not the pause's gray.
+        string lobby = Play.Last(Play.Run(Play.Save(string.Empty), "Scene_Stage", ToPlay + "tap 55 55;tap 360 440"));
+        Assert.Contains("load level Scene_Lobby", lobby);
+        Assert.Contains("scene Scene_Lobby\n", lobby);
+        string retry = Play.Last(Play.Run(Play.Save(string.Empty), "Scene_Stage", ToPlay + "tap 55 55;tap 480 440"));
+        Assert.Contains("load level Scene_Stage", retry);
+        Assert.Contains("scene Scene_Stage\n", retry);
     }
 
     [Fact]
