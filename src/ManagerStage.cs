@@ -164,7 +164,7 @@ public class ManagerStage : MonoBehaviour{
 
         ////////////////////////////////////////////
         ImageLoad.self.Read_tex(
-            "reward",
+            "iconreward00",
             info_tex[3]
         );
         ImageLoad.self.Read_plist(
